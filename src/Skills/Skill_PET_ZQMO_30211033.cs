@@ -1,0 +1,48 @@
+using CommonAI.Packets;
+using CommonAI.Zone;
+using CommonAI.Zone.Instance;
+using CommonAI.Zone.Instance.Formula;
+using System.Collections.Generic;
+
+namespace HerosCommon.Plugins.Skills
+{
+    /// <summary>
+    /// Single-target damage skill tuned per level.
+    /// </summary>
+    [SkillType("【蒸汽魔偶】对单个目标造成60%伤害,冷却4秒", "坐骑技能")]
+    public class Skill_PET_ZQMO_30211033 : PetSkill
+    {
+        public const int CT_PET_SKILL_ID_ = 30211033;
+        public override int SkillCatgory { get { return CT_PET_SKILL_ID_; } }
+
+        /// <summary>
+        /// Sets the damage ratio for this level and returns the template.
+        /// </summary>
+        public override CommonAI.Zone.SkillTemplate Init(HerosUnitData.PetInfo pet_info, VirtualUnit master, VirtualUnit pet)
+        {
+            // Null data or level 0 means unlearned; the template returns as is.
+            PetSkillData psd = pet_info.GetSkill(CT_PET_SKILL_ID_);
+            CommonAI.Zone.SkillTemplate st = HerosBattleSkill.GetSkillTemplate(CT_PET_SKILL_ID_);
+            if (psd != null && psd.PetSkillLevel > 0 && st != null)
+            {
+                CsvInit.SkillItem t = HerosFormula.csv.GetSkill(CT_PET_SKILL_ID_);
+                List<int> effectDatas = null;
+                // Level 1 reads row 0 of the table.
+                if (t.skillEffect.TryGetValue(psd.PetSkillLevel - 1, out effectDatas))
+                {
+                    // Only single-value rows are applied.
+                    if (effectDatas.Count == 1)
+                    {
+                        HerosSkillProperties hsp = st.Properties as HerosSkillProperties;
+                        // Whole percent, e.g. 60 for 60%.
+                        hsp.SkillRatioPrecent = effectDatas[0];
+                    }
+                }
+
+            }
+            return st;
+        }
+
+    }
+
+}
