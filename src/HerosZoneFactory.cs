@@ -44,6 +44,7 @@ namespace HerosCommon.Plugins
 		public override  void OnEditorPluginSaved(EditorTemplatesData datas, List<XmlDocument> xls2csv,
 				DirectoryInfo xls_dir, List<FileInfo> savedfiles, AtomicFloat progress_percent)
 		{
+			XLSWriter.SaveOnEditor(datas, xls2csv, xls_dir, progress_percent);
 		}
 		public override void InitPluginsData(EditorTemplates data_root)
 		{

@@ -5,7 +5,6 @@ using CommonLang;
 using CommonLang.Log;
 using CommonLang.Collection;
 using CommonLang.Property;
-using CommonLang.DataStruct;
 using CommonLang.IO;
 
 namespace HerosCommon.Plugins.CsvInit

@@ -4,7 +4,6 @@ using CommonLang.XCSV;
 using CommonLang.Property;
 
 using CommonAI.Zone;
-using CommonAI.Zone.ZoneEditor.UnitAbilityAction;
 using CommonAI.Zone.UnitTriggers;
 using CommonAI.Zone.Attributes;
 using CommonAI.Zone.Instance;

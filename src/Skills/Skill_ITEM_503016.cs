@@ -1,14 +1,8 @@
 using CommonLang;
-using CommonLang.Zone;
 
 using CommonAI.Zone.Instance;
-using CommonAI.Struct.Message;
-using CommonAI.Zone.Instance.General.Buff;
-using CommonAI.Zone.Instance.InstanceUnit;
 using CommonAI.Zone.Instance.Formula;
-using CommonAI.Interface;
 
-using HerosUnitData;
 
 namespace HerosCommon.Plugins.Skills
 {

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 
 using CommonLang;
-using CommonLang.Zone;
 
 using CommonAI.Zone.Instance;
-using CommonAI.Struct.Message;
-using CommonAI.Zone.Instance.General.Buff;
-using CommonAI.Zone.Instance.InstanceUnit;
-using CommonAI.Interface;
 
-using HerosUnitData;
 
 namespace HerosCommon.Plugins.Skills
 {

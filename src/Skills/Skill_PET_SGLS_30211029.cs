@@ -1,4 +1,3 @@
-using CommonAI.Packets;
 using CommonAI.Zone;
 using CommonAI.Zone.Instance;
 using CommonAI.Zone.Instance.Formula;

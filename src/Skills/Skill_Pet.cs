@@ -1,3 +1,4 @@
+using Skill = HerosCommon.Plugins.Skills;
 using System.Collections.Generic;
 using CommonAI;
 using HerosCommon;

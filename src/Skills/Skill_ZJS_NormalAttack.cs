@@ -1,6 +1,5 @@
-using CommonAI.Zone.Instance.InstanceUnit;
+using static CommonAI.Zone.Instance.InstanceUnit;
 using CommonAI.Zone.Instance.Formula;
-using HerosCommon.Plugins.Buff;
 using HerosCommon.Plugins.CsvInit;
 using System.Collections.Generic;
 using CommonLang;
