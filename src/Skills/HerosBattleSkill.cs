@@ -80,7 +80,7 @@ namespace HerosCommon.Plugins.Skills
                                 // The template comes from GetSkillTemplate as a clone, so writing
                                 // level data into its properties does not touch the shared
                                 // template.
-                                skillItem.InitData(gameSkill.Level, ref hsp);
+                                skillItem.InitData(gameSkill.Level - 1, ref hsp);
                                 sklist.Add(template);
                             }
                         }
