@@ -299,7 +299,7 @@ namespace CommonAI.Zone.Instance
 
         public CommonAI.ZoneClient.SyncUnitInfo GenSyncInfo()
         {
-            return new CommonAI.ZoneClient.SyncUnitInfo { ObjectID = ID, TemplateID = Info.ID, X = X, Y = Y };
+            return new CommonAI.ZoneClient.SyncUnitInfo { ObjectID = ID, TemplateID = Info.ID };
         }
     }
 }
@@ -384,8 +384,6 @@ namespace CommonAI.ZoneClient
     {
         public int ObjectID;
         public int TemplateID;
-        public float X;
-        public float Y;
     }
 
     public class ZoneLayer
