@@ -94,6 +94,15 @@ namespace Example
         }
 
         /// <summary>
+        /// The attack of one action of the attacker's base skill.
+        /// </summary>
+        public static AttackSource Source(InstanceUnit attacker, int action)
+        {
+            InstanceUnit.SkillState state = attacker.BaseSkill;
+            return new AttackSource { Attack = state.Data.ActionQueue[action].KeyFrames[0].Attack, FromSkill = state.Data, FromSkillState = state };
+        }
+
+        /// <summary>
         /// One action of the attacker's base skill: launch check, hit, then the damage.
         /// </summary>
         public static int Hit(InstanceUnit attacker, InstanceUnit target, int action)
@@ -102,8 +111,7 @@ namespace Example
             state.ActionIndex = action;
             if (!Formula.TryLaunchSkill(attacker, state))
                 return 0;
-            AttackSource source = new AttackSource { Attack = state.Data.ActionQueue[action].KeyFrames[0].Attack, FromSkill = state.Data, FromSkillState = state };
-            int damage = Formula.OnHit(attacker, source, target);
+            int damage = Formula.OnHit(attacker, Source(attacker, action), target);
             target.ReduceHP(damage, attacker);
             return damage;
         }

@@ -31,8 +31,7 @@ namespace HerosCommon.Tests
 
         static AttackSource Source(InstanceUnit attacker)
         {
-            SkillTemplate skill = attacker.BaseSkill.Data;
-            return new AttackSource { Attack = skill.ActionQueue[0].KeyFrames[0].Attack, FromSkill = skill, FromSkillState = attacker.BaseSkill };
+            return Host.Source(attacker, 0);
         }
 
         [Fact]

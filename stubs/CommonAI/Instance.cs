@@ -128,6 +128,7 @@ namespace CommonAI.Zone.Instance
         public int NoneBlockTimeMS { get; private set; }
         public SkillState BaseSkill { get; private set; }
         public IEnumerable<SkillState> Skills { get { return mSkills; } }
+        private IEnumerable<SkillState> HeldSkills { get { return mSkills.Prepend(BaseSkill).Where(s => s != null); } }
         public IEnumerable<BuffState> Buffs { get { return mBuffs; } }
 
         public int MaxHP
@@ -250,13 +251,13 @@ namespace CommonAI.Zone.Instance
 
         public SkillTemplate getSkill(int id)
         {
-            SkillState state = mSkills.Prepend(BaseSkill).FirstOrDefault(s => s != null && s.ID == id);
+            SkillState state = HeldSkills.FirstOrDefault(s => s.ID == id);
             return state == null ? null : state.Data;
         }
 
         public void DecreaseAllSkillCD(int ms)
         {
-            foreach (SkillState state in mSkills.Prepend(BaseSkill).Where(s => s != null))
+            foreach (SkillState state in HeldSkills)
                 state.CoolDownMS = Math.Max(0, state.CoolDownMS - ms);
         }
 
