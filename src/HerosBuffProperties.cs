@@ -310,6 +310,7 @@ namespace HerosCommon.Plugins
             output.PutS32(AddHP_Hit);
             output.PutF32(IronMaidenNormal);
             output.PutS32(DamageShield);
+            output.PutS32(DamageShield_Pct);
             output.PutS32(DamageShield_HitCount);
             output.PutBool(IsStoic);
             output.PutBool(IsInvincible);
@@ -368,6 +369,7 @@ namespace HerosCommon.Plugins
             AddHP_Hit = input.GetS32();
             IronMaidenNormal = input.GetF32();
             DamageShield = input.GetS32();
+            DamageShield_Pct = input.GetS32();
             DamageShield_HitCount = input.GetS32();
             IsStoic = input.GetBool();
             IsInvincible = input.GetBool();

@@ -48,15 +48,17 @@ namespace HerosCommon.Plugins
 		}
 		public override void InitPluginsData(EditorTemplates data_root)
 		{
-            // Tables and skill setup load only on the first call. Later calls with another
-            // data_root reuse the first load.
+            // Tables and skill setup load only on the first call that succeeds. Later calls with
+            // another data_root reuse that load.
             if (csv == null)
             {
-                csv = new CsvLoader();
-                csv.LoadInRuntime(data_root.DataRoot);
+                CsvLoader loader = new CsvLoader();
+                loader.LoadInRuntime(data_root.DataRoot);
 
                 // This runs only on that first load, with the editor templates it was given.
                 HerosCommon.Plugins.Skills.HerosBattleSkill.BeginInit(data_root.Templates);
+                // Published last, so no caller sees tables that are missing or half loaded.
+                csv = loader;
             }
 		}
 

@@ -1399,6 +1399,7 @@ namespace HerosCommon.Plugins
             public int HitPct;
             public int DodgePct;
             public float MoveSpeed;
+            public int Level;
 
             public BuffValue(HerosBuffProperties buff_prop, VirtualUnit unit)
             {
@@ -1473,6 +1474,7 @@ namespace HerosCommon.Plugins
                 // Amounts are worked out against the unit's base data, not against the values
                 // buffs have already changed.
                 value = new BuffValue(prop, this);
+                value.Level = level;
 
 
                 this.mHealth.AddValue(value.HealthPoint * level);
@@ -1555,7 +1557,7 @@ namespace HerosCommon.Plugins
         }
 
         /// <summary>
-        /// Reverses the stored buff values using the stack level at the time it ends. Nothing is
+        /// Reverses the stored buff values using the stack level they were applied at. Nothing is
         /// done for ids never applied.
         /// </summary>
         public void OnBuffEnd(InstanceUnit.BuffState state)
@@ -1566,6 +1568,7 @@ namespace HerosCommon.Plugins
             var value = mBuffValues.RemoveByKey(template.ID);
             if (value != null)
             {
+                level = value.Level;
                 this.mHealth.AddValue(-value.HealthPoint * level);
                 mUnit.MaxHP = this.mHealth.GetValue();
                 this.mAttack.AddValue(-value.NormalAttack * level);

@@ -138,6 +138,12 @@ namespace HerosCommon.Tests
             attacker.removeBuff(8010, "test");
             Assert.Equal(Expected(300), Host.Formula.OnHit(attacker, Source(attacker), target));
             Assert.Equal(4, attacker.MoveSpeedSEC);
+            InstanceUnit.BuffState held = new InstanceUnit.BuffState { Data = World.Templates.getBuff(8010) };
+            Host.Formula.OnBuffBegin(attacker, held, attacker);
+            held.OverlayLevel = 2;
+            Host.Formula.OnBuffBegin(attacker, held, attacker);
+            Host.Formula.OnBuffEnd(attacker, held, "test");
+            Assert.Equal(Expected(300), Host.Formula.OnHit(attacker, Source(attacker), target));
 
             target.AddBuff(World.Buff(8011, new HerosBuffProperties { IsChangeAmmor = true, ChangeAmmorType = HerosAmmorType.Building_Fortification }));
             Assert.Equal(HerosConfig.Instance.BATTLE_PLAYER_HIT_BUILDING_FIXED_DAMAGE, Host.Formula.OnHit(attacker, Source(attacker), target));

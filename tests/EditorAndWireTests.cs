@@ -122,7 +122,7 @@ namespace HerosCommon.Tests
             scene.Wild_PVP_ImmediatelyRebirthCost.Add(new HerosSceneProperties.RebirthCost { Gold = 5 });
             yield return new object[] { scene };
             yield return new object[] { new HerosAttackProperties { AttackRatioPrecent = 150, IsDontDoSkill = true } };
-            yield return new object[] { new HerosBuffProperties { NormalAttack_Pct = 20, IronMaidenNormal = 1.5f, AttackType = HerosAttackType.Boss_Holy, SkillId = 4 } };
+            yield return new object[] { new HerosBuffProperties { NormalAttack_Pct = 20, IronMaidenNormal = 1.5f, DamageShield_Pct = 30, AttackType = HerosAttackType.Boss_Holy, SkillId = 4 } };
             yield return new object[] { new HerosSkillProperties { SkillRatioPrecent = 120, CleanBuff = true, AttackType = HerosAttackType.Pet_Sprite } };
             yield return new object[] { new HerosSpellProperties { SkillId = 6 } };
             yield return new object[] { new HerosItemProperties { AddHP = 10, AddMP_Pct = 2.5f, AddBuffID_2 = 3 } };
@@ -138,7 +138,7 @@ namespace HerosCommon.Tests
         [MemberData(nameof(Messages))]
         public void MessagesReadBackWhatTheyWrote(IExternalizable message)
         {
-            RoundTrip(message);
+            Assert.Equivalent(message, RoundTrip(message));
         }
 
         [Fact]

@@ -62,10 +62,15 @@ namespace HerosCommon.Tests
         [Fact]
         public void OtherInnates()
         {
-            InstanceUnit mss = Player(World.Scene(), CareerInnate.CAREER_INNATE_MSS_MY, 30203012, 100000);
+            World.Templates.Add(new SpellTemplate { ID = 302030001, LifeTimeMS = 500 });
+            InstanceUnit mss = Player(World.Scene(), CareerInnate.CAREER_INNATE_MSS_MY, 30203012, 30203013, 100000);
             Assert.Equal(302030000, mss.BaseSkill.ID);
             Host.Formula.TryLaunchSkill(mss, mss.Skills.Single());
             Assert.Equal(6 * 1.3f, mss.MoveSpeedSEC, 3);
+            SpellTemplate spell = World.Templates.getSpell(302030001);
+            Host.Formula.TryLaunchSpell(mss, ref spell);
+            Assert.Equal(900, spell.LifeTimeMS);
+            Assert.Equal(500, World.Templates.getSpell(302030001).LifeTimeMS);
 
             InstanceUnit plain = Player(World.Scene(), CareerInnate.NA);
             Assert.Equal(Host.PLAYER_ATTACK, plain.BaseSkill.ID);
@@ -88,7 +93,7 @@ namespace HerosCommon.Tests
 
             scene.Update();
             Assert.Equal(50, (pet.getSkill(30211001).Properties as HerosSkillProperties).SkillRatioPrecent);
-            Assert.Equal(12, (World.Virtual(pet).GetSendBuff(30211003).Properties as HerosBuffProperties).NormalAttack_Pct);
+            Assert.Equal(12, (World.Virtual(pet).GetSendBuff(30211003).Properties as HerosBuffProperties).NormalAttack);
 
             player.ReduceHP(player.MaxHP, pet);
             player.Rebirth();

@@ -135,7 +135,7 @@ namespace HerosCommon.Plugins.Skills
                         // The buff's attack bonus is set from the level entry before registering,
                         // so the registered buff carries the level value.
                         HerosBuffProperties hbp = buff.Properties as HerosBuffProperties;
-                        hbp.NormalAttack_Pct = ks[0];
+                        hbp.NormalAttack = ks[0];
                         pet.RegistSendBuff(buff);
                     }
                 }

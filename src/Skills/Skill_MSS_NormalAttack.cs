@@ -239,8 +239,8 @@ namespace HerosCommon.Plugins.Skills
         }
 
         /// <summary>
-        /// Phantom specialisation: these passives change shared buff, skill and spell templates,
-        /// not per-unit copies made here.
+        /// Phantom specialisation: these passives change this unit's own copies of the buff, skill
+        /// and spell templates.
         /// </summary>
         private void InitMY(HerosUnitSkillInfo info, VirtualUnit unit, SkillTemplate tp)
         {
@@ -335,6 +335,7 @@ namespace HerosCommon.Plugins.Skills
                             if (spt != null)
                             {
                                 spt.LifeTimeMS = eft[1];
+                                unit.RegistSendSpell(spt);
                             }
                         }
                     }
