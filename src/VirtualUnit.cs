@@ -1564,11 +1564,10 @@ namespace HerosCommon.Plugins
         {
             BuffTemplate template = state.Data;
             HerosBuffProperties prop = state.Data.Properties as HerosBuffProperties;
-            int level = state.OverlayLevel + 1;
             var value = mBuffValues.RemoveByKey(template.ID);
             if (value != null)
             {
-                level = value.Level;
+                int level = value.Level;
                 this.mHealth.AddValue(-value.HealthPoint * level);
                 mUnit.MaxHP = this.mHealth.GetValue();
                 this.mAttack.AddValue(-value.NormalAttack * level);
