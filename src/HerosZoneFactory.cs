@@ -299,13 +299,13 @@ namespace HerosCommon.Plugins
         /// Instance holds the most recently constructed HerosConfig. Creating another, even a
         /// temporary one, repoints it.
         /// </summary>
-        private static HerosConfig y = null;
+        private static HerosConfig s_instance = null;
         public override string ToString()
         { return "Heros 配置扩展属性"; }
         public static HerosConfig Instance
         {
-            get { return HerosConfig.y; }
-            private set { HerosConfig.y = value; }
+            get { return HerosConfig.s_instance; }
+            private set { HerosConfig.s_instance = value; }
         }
 
         public HerosConfig()

@@ -304,8 +304,8 @@ namespace HerosCommon.Plugins.Skills
                     if (field.IsStatic && field.IsPublic)
                     {
                         FieldConfigurable attr = PropertyUtil.GetAttribute<FieldConfigurable>(field);
-                        object vvv = field.GetValue(null);
-                        string fval = Parser.ObjectToString(vvv);
+                        object value = field.GetValue(null);
+                        string fval = Parser.ObjectToString(value);
 
                         if (attr != null && annotation)
                             sb.AppendLine("### " + attr.Desc);
@@ -334,8 +334,8 @@ namespace HerosCommon.Plugins.Skills
                     if (field.IsStatic && field.IsPublic)
                     {
                         FieldConfigurable attr = PropertyUtil.GetAttribute<FieldConfigurable>(field);
-                        object vvv = field.GetValue(null);
-                        string fval = Parser.ObjectToString(vvv);
+                        object value = field.GetValue(null);
+                        string fval = Parser.ObjectToString(value);
 
                         if (attr != null && annotation)
                             sb.AppendLine("### " + attr.Desc);

@@ -30,9 +30,9 @@ namespace HerosCommon.Plugins.Skills
                     // A row without exactly one value sends no buff.
                     if (effectDatas.Count == 1)
                     {
-                        HerosBuffProperties hsp = bt.Properties as HerosBuffProperties;
+                        HerosBuffProperties hbp = bt.Properties as HerosBuffProperties;
                         // Flat value from the table, e.g. 12.
-                        hsp.MinDam = effectDatas[0];
+                        hbp.MinDam = effectDatas[0];
                         // Registered only once tuned.
                         pet.RegistSendBuff(bt);
                     }

@@ -30,9 +30,9 @@ namespace HerosCommon.Plugins.Skills
                     // A row without exactly one value registers no buff at all.
                     if (effectDatas.Count == 1)
                     {
-                        HerosBuffProperties hsp = bt.Properties as HerosBuffProperties;
+                        HerosBuffProperties hbp = bt.Properties as HerosBuffProperties;
                         // Flat crit-resistance value straight from the table, e.g. 12.
-                        hsp.Ductility = effectDatas[0];
+                        hbp.Ductility = effectDatas[0];
                         // Registered only after the value is set, so the buff is sent with the
                         // level's figure.
                         pet.RegistSendBuff( bt);

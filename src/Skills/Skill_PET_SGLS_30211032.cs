@@ -30,9 +30,9 @@ namespace HerosCommon.Plugins.Skills
                     // Any value count other than one leaves the buff unregistered.
                     if (effectDatas.Count == 1)
                     {
-                        HerosBuffProperties hab = bt.Properties as HerosBuffProperties;
+                        HerosBuffProperties hbp = bt.Properties as HerosBuffProperties;
                         // Flat HP per attack, e.g. 30.
-                        hab.AddHP_Attack = effectDatas[0];
+                        hbp.AddHP_Attack = effectDatas[0];
                         // Registered after tuning, so the sent buff carries the level's amount.
                         pet.RegistSendBuff(bt);
                     }

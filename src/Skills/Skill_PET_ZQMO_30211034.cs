@@ -30,18 +30,18 @@ namespace HerosCommon.Plugins.Skills
                     // Without exactly one value, neither the buff nor the spell is registered.
                     if (effectDatas.Count == 1)
                     {
-                        HerosBuffProperties hsp = bt.Properties as HerosBuffProperties;
+                        HerosBuffProperties hbp = bt.Properties as HerosBuffProperties;
                         // Percent of the pet's normal attack, multiplied before dividing so
                         // precision is kept: 90 * 1000 / 100 = 900. Integer division drops any
                         // remainder.
-                        hsp.DamageShield = effectDatas[0] * pet.mServerData.NormalAttack / 100;
+                        hbp.DamageShield = effectDatas[0] * pet.mServerData.NormalAttack / 100;
                         pet.RegistSendBuff(bt);
                         // The spell is registered together with the buff.
                         pet.RegistSendSpell(sp);
 
-                        HerosSkillProperties hsp2 = st.Properties as HerosSkillProperties;
+                        HerosSkillProperties hsp = st.Properties as HerosSkillProperties;
                         // Same formula as the shield, so the damage equals the full shield amount.
-                        hsp2.SkillAttack = effectDatas[0] * pet.mServerData.NormalAttack / 100;
+                        hsp.SkillAttack = effectDatas[0] * pet.mServerData.NormalAttack / 100;
                     }
                 }
 

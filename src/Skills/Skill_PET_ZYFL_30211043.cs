@@ -30,9 +30,9 @@ namespace HerosCommon.Plugins.Skills
                     // Any other value count skips the registration.
                     if (effectDatas.Count == 1)
                     {
-                        HerosBuffProperties hsp = bt.Properties as HerosBuffProperties;
+                        HerosBuffProperties hbp = bt.Properties as HerosBuffProperties;
                         // Flat defence value, e.g. 15.
-                        hsp.NormalDefense = effectDatas[0];
+                        hbp.NormalDefense = effectDatas[0];
                         // Registered after tuning.
                         pet.RegistSendBuff(bt);
                     }
