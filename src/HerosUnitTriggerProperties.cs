@@ -25,8 +25,7 @@ namespace HerosCommon.Plugins
         /// </summary>
         public object Clone()
         {
-            HerosUnitTriggerProperties p = new HerosUnitTriggerProperties();
-            return p;
+            return new HerosUnitTriggerProperties();
         }
 
         /// <summary>

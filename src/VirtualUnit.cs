@@ -113,8 +113,7 @@ namespace HerosCommon.Plugins
         /// </summary>
         float GetDamageFix(System.Random random)
         {
-            float value = (float)(1f - DamageFixRange + random.NextDouble() * DamageFixRange * 2);
-            return value;
+            return (float)(1f - DamageFixRange + random.NextDouble() * DamageFixRange * 2);
         }
 
         public void SetYuxue(bool enable, float factor)
@@ -457,7 +456,6 @@ namespace HerosCommon.Plugins
             this.mServerData = prop.ServerData;
             mSceneData = this.mUnit.Parent as EditorScene;
 
-            HerosFormula formula = TemplateManager.Formula as HerosFormula;
             if (HerosFormula.csv.SetUnitProp(info.ID, mSceneData.Data.ID, mSceneData.Data.DefaultUnitLevel, ref mServerData))
             {
                 prop.ServerData = mServerData;
@@ -486,8 +484,8 @@ namespace HerosCommon.Plugins
             }
             if (mServerData.HealthPoint > 0)
             {
-                mInfo.HealthPoint = (int)(mServerData.HealthPoint);
-                mUnit.MaxHP = (int)(mServerData.HealthPoint);
+                mInfo.HealthPoint = mServerData.HealthPoint;
+                mUnit.MaxHP = mServerData.HealthPoint;
                 FormatLog("初始化血量扩展属性  : {0}", mUnit.MaxHP);
             }
 
@@ -503,7 +501,7 @@ namespace HerosCommon.Plugins
             if (mServerData.MoveSpeed > 0)
             {
                 mInfo.MoveSpeedSEC = mServerData.MoveSpeed;
-                mUnit.SetMoveSpeed((float)mServerData.MoveSpeed);
+                mUnit.SetMoveSpeed(mServerData.MoveSpeed);
                 FormatLog("初始化速度扩展属性 : {0}", mUnit.MoveSpeedSEC);
             }
 
@@ -672,7 +670,6 @@ namespace HerosCommon.Plugins
                 source.OutIsDamage = false;
                 return 0;
             }
-            System.Random random = mUnit.RandomN;
             var attacker_attackProp = source.Attack.Properties as HerosAttackProperties;
             HerosAmmorType self_ammor_type = mAmmorType;
             HerosAttackType att_attackType = HerosAttackType.Player_Normal;
@@ -1404,7 +1401,6 @@ namespace HerosCommon.Plugins
             public BuffValue(HerosBuffProperties buff_prop, VirtualUnit unit)
             {
                 this.buff_prop = buff_prop;
-                InstanceUnit inUnit = unit.mUnit;
                 UnitInfo info = unit.mInfo;
                 HerosUnitData Data = unit.mServerData;
 

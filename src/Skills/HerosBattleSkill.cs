@@ -237,18 +237,16 @@ namespace HerosCommon.Plugins.Skills
             Type type = typeof(UnitSkill);
             foreach (Type clazz in ReflectionUtil.GetNoneVirtualSubTypes(type, type.Assembly))
             {
-                type = clazz;
-                UnitSkill skill = ReflectionUtil.CreateInstance(type) as UnitSkill;
-                log.Info("Regist skill : " + type.FullName);
+                UnitSkill skill = ReflectionUtil.CreateInstance(clazz) as UnitSkill;
+                log.Info("Regist skill : " + clazz.FullName);
                 UnitSkillAllTypes.Add(skill);
             }
 
             Type type2 = typeof(PetSkill);
             foreach (Type clazz in ReflectionUtil.GetNoneVirtualSubTypes(type2, type2.Assembly))
             {
-                type = clazz;
-                PetSkill skill = ReflectionUtil.CreateInstance(type) as PetSkill;
-                log.Info("Regist skill : " + type.FullName);
+                PetSkill skill = ReflectionUtil.CreateInstance(clazz) as PetSkill;
+                log.Info("Regist skill : " + clazz.FullName);
                 PetSkillAllTypes.Add(skill);
             }
 

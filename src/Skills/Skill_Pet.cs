@@ -218,16 +218,14 @@ namespace HerosCommon.Plugins.Skills
 				{
 					foreach( UnitActionData ua in temp.ActionQueue )
 					{
-						UnitActionData ad = ua;
-						foreach( CommonAI.Zone.UnitActionData.KeyFrame kf in ad.KeyFrames )
+						foreach( CommonAI.Zone.UnitActionData.KeyFrame kf in ua.KeyFrames )
 						{
-							CommonAI.Zone.UnitActionData.KeyFrame fk = kf;
 							// Keyframes without an Attack do no damage, so they are left without
 							// the buff.
-							if( fk.Attack != null )
+							if( kf.Attack != null )
 							{
 								// Any buff already set on this attack is replaced.
-								fk.Attack.Buff = data;
+								kf.Attack.Buff = data;
 							}
 						}
 					}
@@ -239,13 +237,11 @@ namespace HerosCommon.Plugins.Skills
 				{
 					foreach( UnitActionData ua in temp.ActionQueue )
 					{
-						UnitActionData ad = ua;
-						foreach( CommonAI.Zone.UnitActionData.KeyFrame kf in ad.KeyFrames )
+						foreach( CommonAI.Zone.UnitActionData.KeyFrame kf in ua.KeyFrames )
 						{
-							CommonAI.Zone.UnitActionData.KeyFrame fk = kf;
-							if( fk.Attack != null )
+							if( kf.Attack != null )
 							{
-								fk.Attack.Buff = data;
+								kf.Attack.Buff = data;
 							}
 						}
 					}
