@@ -18,7 +18,6 @@ namespace HerosCommon.Plugins.Skills
         {
             PetSkillData psd = pet_info.GetSkill(CT_PET_SKILL_ID_);
             CommonAI.Zone.SkillTemplate st = HerosBattleSkill.GetSkillTemplate(CT_PET_SKILL_ID_);
-            // The buff template is fetched but not changed or registered here.
             if (psd != null && psd.PetSkillLevel > 0 && st != null)
             {
                 CsvInit.SkillItem t = HerosFormula.csv.GetSkill(CT_PET_SKILL_ID_);
