@@ -211,7 +211,7 @@ namespace HerosCommon.Plugins.Skills
 				LaunchBuff data = new LaunchBuff();
 				data.BuffID = CT_PET_SKILL_ID_;
 				//第一个技能
-				SkillTemplate temp = init.GetCareerSkillByID( 30211009 );
+				SkillTemplate temp = init.GetCareerSkillByID( Skill_PET_MJXL_30211009.CT_PET_SKILL_ID_ );
 				// If the owner's skill set lacks 30211009, that part is skipped and 30211010 is
 				// still patched.
 				if( temp != null )
@@ -231,7 +231,7 @@ namespace HerosCommon.Plugins.Skills
 					}
 				}
 				//第二技能
-				temp = init.GetCareerSkillByID( 30211010 );
+				temp = init.GetCareerSkillByID( Skill_PET_MJXL_30211010.CT_PET_SKILL_ID_ );
 				// If 30211010 is not in the skill set, only 30211009's attacks get the buff.
 				if( temp != null )
 				{

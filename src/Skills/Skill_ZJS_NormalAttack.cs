@@ -139,7 +139,6 @@ namespace HerosCommon.Plugins.Skills
                     {
                         float percent = value[0];
                         int attack = value[1];
-                        IOnHitOther hit = null;
                         BuffTemplate db = HerosBattleSkill.GetBuffTemplate(BF_ZJS_KJ_被_凋零_);
                         if (db != null && db.HitKeyFrame != null && db.HitKeyFrame.Attack != null)
                         {
@@ -152,7 +151,7 @@ namespace HerosCommon.Plugins.Skills
                             // The hook only runs its check when the triggering skill data has this
                             // passive's ID, so it fires once per hit for this passive and not for
                             // other registered hooks.
-                            _unit.RegistOnHitOther(hit ?? (hit = (float damage, VirtualUnit hitted, VirtualUnit attacker, AttackSource source, IGameSkillData sk, bool isCritical) =>
+                            _unit.RegistOnHitOther(new IOnHitOther((float damage, VirtualUnit hitted, VirtualUnit attacker, AttackSource source, IGameSkillData sk, bool isCritical) =>
                             {
                                 // 普攻触发凋零
                                 if (sk.SkillID == CT_ZJS_KJ_被_凋零_)
@@ -413,7 +412,6 @@ namespace HerosCommon.Plugins.Skills
             ret = info.GetSkillCatgory(CT_ZJS_GW_被_盲刺_);
             if (ret != null && ret.Level > 0)
             {
-                IOnHitOther hit = null;
                 List<int> value = null;
                 SkillItem item = HerosFormula.csv.GetSkill(CT_ZJS_GW_被_盲刺_);
                 if(item.skillEffect.TryGetValue(ret.Level - 1, out value))
@@ -422,7 +420,7 @@ namespace HerosCommon.Plugins.Skills
                     {
                         // The delegate captures value, so the multiplier stays fixed at the level
                         // read here.
-                        unit.RegistOnHitOther(hit ?? (hit = (float damage, VirtualUnit hitted, VirtualUnit attacker, AttackSource source, IGameSkillData sk, bool isCritical) =>
+                        unit.RegistOnHitOther(new IOnHitOther((float damage, VirtualUnit hitted, VirtualUnit attacker, AttackSource source, IGameSkillData sk, bool isCritical) =>
                         {
                             if(sk.SkillID == CT_ZJS_GW_被_盲刺_)
                             {
