@@ -1520,18 +1520,16 @@ namespace HerosCommon.Plugins
                 if (prop.DamageShield_HitCount > 0)
                 {
                     int hit_count = prop.DamageShield_HitCount * level;
-                    var buff = template;
                     // Breaking the shield removes the buff that made it, and that buff's end then
                     // clears its shields by sender.
                     OnShieldBreak callback = (object sender) => { var b = sender as BuffTemplate; this.mUnit.removeBuff(b.ID, "code"); };
-                    AddShieldByHitCount(hit_count, buff, callback);
+                    AddShieldByHitCount(hit_count, template, callback);
                 }
                 else if (prop.DamageShield > 0)
                 {
                     float value_ = prop.DamageShield * level;
-                    var buff = template;
                     OnShieldBreak callback = (object sender) => { var b = sender as BuffTemplate; this.mUnit.removeBuff(b.ID, "code"); };
-                    AddShieldByDamage(value_, buff, callback);
+                    AddShieldByDamage(value_, template, callback);
                 }
                 if (prop.IsInvincible)
                 {
